@@ -1,0 +1,11 @@
+internal static class ApplicationConfiguration
+{
+    public static void Initialize()
+    {
+        // Visual styles must be enabled before the first form or control is created, or controls
+        // keep the classic look.
+        System.Windows.Forms.Application.EnableVisualStyles();
+        System.Windows.Forms.Application.SetCompatibleTextRenderingDefault(false);
+        System.Windows.Forms.Application.SetHighDpiMode(System.Windows.Forms.HighDpiMode.SystemAware);
+    }
+}
