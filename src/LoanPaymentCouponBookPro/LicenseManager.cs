@@ -111,7 +111,7 @@ public static class LicenseManager
         for (var i = 0; i < bytes.Length; i++)
             chars[i] = Alphabet[bytes[i] % Alphabet.Length];
 
-        var raw = new string(chars);
+        var raw = chars.ToString();
         return $"POI-{raw[..4]}-{raw[4..8]}-{raw[8..]}";
     }
 }

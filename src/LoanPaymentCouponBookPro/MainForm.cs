@@ -534,7 +534,7 @@ public sealed class MainForm : Form
         parent.Controls.Add(combo);
     }
 
-    private static Label FieldLabel(string text, int x, int y)
+    internal static Label FieldLabel(string text, int x, int y)
     {
         return new Label
         {
@@ -556,7 +556,7 @@ public sealed class MainForm : Form
         parent.Controls.Add(box);
     }
 
-    private Button ActionButton(string text, bool primary, int width)
+    internal static Button ActionButton(string text, bool primary, int width)
     {
         var button = new Button
         {
@@ -714,9 +714,9 @@ public sealed class MainForm : Form
             {
                 Coupon = x.CouponNumber,
                 DueDate = x.DueDate.ToString("MM/dd/yyyy"),
-                Amount = x.RegularAmount.ToString("C2"),
-                Late = x.LateAfterDate?.ToString("MM/dd/yyyy") ?? "—",
-                LateAmount = x.AmountIfLate?.ToString("C2") ?? "—"
+                Amount = x.PaymentAmount.ToString("C2"),
+                Late = x.LateDate?.ToString("MM/dd/yyyy") ?? "—",
+                LateAmount = x.TotalIfLate?.ToString("C2") ?? "—"
             }).ToList();
 
             _statusText.Text = $"{_items.Count} coupon{(_items.Count == 1 ? "" : "s")} generated. Use Preview & Print to see the printable coupon book.";
