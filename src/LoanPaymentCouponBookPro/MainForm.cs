@@ -668,6 +668,10 @@ public sealed class MainForm : Form
         _showLate.Checked = data.ShowLateAmount;
         _showBorrower.Checked = data.ShowBorrowerName;
         _showAddress.Checked = data.ShowPaymentAddress;
+        // Raises the print caps back to 480 first, as ResetForm does, since an earlier generate
+        // may have lowered them below the saved range.
+        _printFrom.Maximum = 480;
+        _printThrough.Maximum = 480;
         _printFrom.Value = Clamp(_printFrom, data.PrintFromCoupon);
         _printThrough.Value = Clamp(_printThrough, data.PrintThroughCoupon);
         // Rebuilds the preview without a message box. Invalid loaded terms show only in the status
@@ -695,9 +699,9 @@ public sealed class MainForm : Form
             _items = CouponEngine.Generate(data);
 
             // Caps both print-range controls at the generated count so the range cannot point past
-            // the last coupon. ResetForm puts the caps back to 480.
-            _printFrom.Maximum = data.NumberOfPayments;
-            _printThrough.Maximum = data.NumberOfPayments;
+            // the last coupon. The values are fixed before the caps are lowered, because
+            // NumericUpDown would pin them to the new cap first. ResetForm and LoadForm put the
+            // caps back to 480.
             if (_printFrom.Value > data.NumberOfPayments)
             {
                 _printFrom.Value = 1;
@@ -707,6 +711,9 @@ public sealed class MainForm : Form
             {
                 _printThrough.Value = data.NumberOfPayments;
             }
+
+            _printFrom.Maximum = data.NumberOfPayments;
+            _printThrough.Maximum = data.NumberOfPayments;
 
             // The grid binds to display-only projections. Coupons with no late date or late amount
             // show "—".

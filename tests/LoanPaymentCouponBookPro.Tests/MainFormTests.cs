@@ -31,4 +31,25 @@ public class MainFormTests
         Assert.Empty(Books.Get<DataGridView>(form, "_previewGrid").Rows.Cast<DataGridViewRow>());
         Assert.Null(Books.Get<string?>(form, "_currentFile"));
     }
+
+    [Fact]
+    public void Open_and_Generate_keep_the_print_range_within_the_book()
+    {
+        using var form = new MainForm();
+        var from = Books.Get<NumericUpDown>(form, "_printFrom");
+        var through = Books.Get<NumericUpDown>(form, "_printThrough");
+
+        Books.Call(form, "LoadForm", Books.Sample(6));
+        var saved = Books.Sample(24);
+        saved.PrintFromCoupon = 13;
+        Books.Call(form, "LoadForm", saved);
+        Assert.Equal((13m, 24m), (from.Value, through.Value));
+
+        var small = Books.Sample(12);
+        small.PrintFromCoupon = 10;
+        Books.Call(form, "LoadForm", small);
+        Books.Get<NumericUpDown>(form, "_numberPayments").Value = 6;
+        Books.Call(form, "GeneratePreview", false);
+        Assert.Equal((1m, 6m), (from.Value, through.Value));
+    }
 }
