@@ -6,6 +6,7 @@ internal static class ApplicationConfiguration
         // keep the classic look.
         System.Windows.Forms.Application.EnableVisualStyles();
         System.Windows.Forms.Application.SetCompatibleTextRenderingDefault(false);
+        // net48's Windows Forms has no SetHighDpiMode; later frameworks do.
 #if NET
         System.Windows.Forms.Application.SetHighDpiMode(System.Windows.Forms.HighDpiMode.SystemAware);
 #endif
