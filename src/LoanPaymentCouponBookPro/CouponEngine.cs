@@ -40,7 +40,7 @@ public static class CouponEngine
                 CouponPageNumber: i + 1,
                 CouponNumber: data.StartingCouponNumber + i,
                 DueDate: dueDate,
-                PaymentAmount: decimal.Round(data.PaymentAmount, 2),
+                PaymentAmount: decimal.Round(data.PaymentAmount, 2, MidpointRounding.AwayFromZero),
                 LateDate: lateDate,
                 TotalIfLate: totalIfLate));
         }
