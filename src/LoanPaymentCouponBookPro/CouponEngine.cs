@@ -37,7 +37,7 @@ public static class CouponEngine
             }
 
             result.Add(new CouponItem(
-                CouponPageNumber: i + 1,
+                PaymentNumber: i + 1,
                 CouponNumber: data.StartingCouponNumber + i,
                 DueDate: dueDate,
                 PaymentAmount: decimal.Round(data.PaymentAmount, 2, MidpointRounding.AwayFromZero),

@@ -2,9 +2,9 @@ using System;
 
 namespace LoanPaymentCouponBookPro;
 
-// CouponPageNumber is the coupon's 1-based place in the schedule; CouponNumber is what is printed.
+// PaymentNumber counts the schedule from 1; CouponNumber starts at StartingCouponNumber.
 public sealed record CouponItem(
-    int CouponPageNumber,
+    int PaymentNumber,
     int CouponNumber,
     DateTime DueDate,
     decimal PaymentAmount,

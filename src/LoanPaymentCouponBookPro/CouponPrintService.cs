@@ -25,7 +25,7 @@ public sealed class CouponPrintService : IDisposable
         // The same range that PreviewPrint counts for the evaluation limit.
         int from = Math.Max(1, data.PrintFromCoupon);
         int through = Math.Min(data.NumberOfPayments, data.PrintThroughCoupon);
-        _coupons = items.Where(x => x.CouponPageNumber >= from && x.CouponPageNumber <= through).ToList();
+        _coupons = items.Where(x => x.PaymentNumber >= from && x.PaymentNumber <= through).ToList();
 
         _document.DocumentName = "Coupon Book - " + data.BorrowerName;
         // The preview renders the document once and its print button renders it again, so each
@@ -156,7 +156,7 @@ public sealed class CouponPrintService : IDisposable
 
         // Right: which coupon, when it is due and what is owed.
         y = Text(g, $"Coupon #{coupon.CouponNumber}", _headFont, _ink, right, top, rightWidth, bottom);
-        y = Text(g, $"Payment {coupon.CouponPageNumber} of {_data.NumberOfPayments}", _textFont, _muted, right, y, rightWidth, bottom) + 4;
+        y = Text(g, $"Payment {coupon.PaymentNumber} of {_data.NumberOfPayments}", _textFont, _muted, right, y, rightWidth, bottom) + 4;
         y = Text(g, $"Due date: {coupon.DueDate:MM/dd/yyyy}", _textFont, _ink, right, y, rightWidth, bottom);
         y = Text(g, $"Amount due: {coupon.PaymentAmount:C2}", _headFont, _ink, right, y, rightWidth, bottom);
         if (_data.ShowLateAmount && coupon.LateDate is { } lateDate)

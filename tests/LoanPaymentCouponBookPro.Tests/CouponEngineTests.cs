@@ -14,7 +14,7 @@ public class CouponEngineTests
 
         Assert.Equal(new[] { new DateTime(2027, 1, 31), new DateTime(2027, 2, 28), new DateTime(2027, 3, 31) }, items.Select(x => x.DueDate));
         Assert.Equal(new[] { 101, 102, 103 }, items.Select(x => x.CouponNumber));
-        Assert.Equal(new[] { 1, 2, 3 }, items.Select(x => x.CouponPageNumber));
+        Assert.Equal(new[] { 1, 2, 3 }, items.Select(x => x.PaymentNumber));
         Assert.Equal(new DateTime(2027, 3, 10), items[1].LateDate);
         Assert.Equal(102.50m, items[0].TotalIfLate);
 
